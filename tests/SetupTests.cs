@@ -44,12 +44,15 @@ namespace Dawn.Tests
         }
 
         [Fact]
-        public void StepFailsWithoutARegistrarOrOnceCancelled()
+        public void StepFailsWithoutARegistrarOnceCancelledOrWhenRegistrationFails()
         {
             var session = SessionTests.StubSession();
             Environment.SetEnvironmentVariable("PATH", SessionTests.Stubs + Path.PathSeparator + SystemPath);
             Assert.False(new InstallRegisterDllStep(session, new CancellationToken(true), new InstallProgressTracker()).Install());
             Assert.False(Directory.Exists(Path.Combine(session.InstallPath, "Support")));
+
+            Environment.SetEnvironmentVariable("REGSVR32_LIST", Path.Combine(session.InstallPath, "missing", "list"));
+            Assert.False(new InstallRegisterDllStep(session, CancellationToken.None, new InstallProgressTracker()).Install());
 
             Environment.SetEnvironmentVariable("PATH", SystemPath);
             Assert.False(new InstallRegisterDllStep(session, CancellationToken.None, new InstallProgressTracker()).Install());

@@ -82,10 +82,12 @@ namespace Daybreak.Gooey
         }
 
         /// <summary>
-        /// Each [label](n) token becomes a link to links[n] that opens in the browser.
+        /// Replaces the text; each [label](n) token becomes a link to links[n] that opens in the
+        /// browser.
         /// </summary>
-        public BodyTextBlock(string text, Uri[] links) : this(string.Empty)
+        public void SetLinkedText(string text, Uri[] links)
         {
+            Inlines.Clear();
             var end = 0;
             foreach (Match token in Regex.Matches(text, @"\[([^\]]*)\]\((\d+)\)"))
             {

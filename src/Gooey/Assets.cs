@@ -36,9 +36,8 @@ namespace Dawn.Gooey
         {
             Lumberjack.Log(Lumberjack.Severity.Debug, $@"Extracting asset '{assetName}'.");
             // FileMode.Create truncates an existing file of the same name, so extracting again
-            // overwrites it; the resource is looked up as "Dawn.Assets." plus the asset name, so
-            // "x.dll" must be embedded as Dawn.Assets.x.dll.
-            using (var installerExe = new FileStream(Path.Combine(destinationDir, assetName), FileMode.Create))
+            // overwrites it, but only once the resource is found; the resource is looked up as
+            // "Dawn.Assets." plus the asset name, so "x.dll" must be embedded as Dawn.Assets.x.dll.
             using (var asset = Assembly.GetExecutingAssembly().GetManifestResourceStream($@"Dawn.Assets.{assetName}") )
             {
                 if (asset == null)
@@ -47,7 +46,10 @@ namespace Dawn.Gooey
                 }
                 // Copies the whole resource stream; both streams are closed by the using blocks on
                 // return.
-                asset.CopyTo(installerExe);
+                using (var installerExe = new FileStream(Path.Combine(destinationDir, assetName), FileMode.Create))
+                {
+                    asset.CopyTo(installerExe);
+                }
             }
         }
 

@@ -205,13 +205,7 @@ namespace Dawn.Gooey
 
             _titleBlock = new TitleTextBlock();
             Children.Add(_titleBlock);
-            // Each [text](n) token links to the Uri at index n, so (0) opens the first address and
-            // (1) the second; the array order must match the tokens.
-            _bodyBlock = new BodyTextBlock(fb.t_legal("I’ve read and agree to the Supplemental Northwind [Privacy Policy](0) and [Terms of Service](1).", "Body text on the Privacy Policy & Terms of Service screen. Text between brackets will be linkified; the (0) denotes the Privacy Policy link, (1) the ToS link. (Tokens of the form [text](number) need to be translated, where 'text' can be replaced by localised text, and the brackets and parenthesised number must remain adjacent and unchanged.)"), new[]
-            {
-                new Uri("https://www.northwind.example/legal/privacy-policy/"),
-                new Uri("https://www.northwind.example/legal/supplemental-terms-of-service/"),
-            })
+            _bodyBlock = new BodyTextBlock(string.Empty)
             {
                 MaxWidth = 430,
             };
@@ -238,8 +232,8 @@ namespace Dawn.Gooey
             // Starts disabled, so the user cannot continue until consent is ticked.
             _continueButton = new SleekTextButton { IsEnabled = false };
             _continueButton.Click += (sender, args) => OnContinue();
-            // Fills the title and button text the first time; the same method runs again on every
-            // language change.
+            // Fills the title, consent and button text the first time; the same method runs again
+            // on every language change.
             UpdateStrings();
         }
 
@@ -308,12 +302,20 @@ namespace Dawn.Gooey
         public override string AnalyticsProgressionType => "auto";
 
         /// <summary>
-        /// Reassigns the title and button text through fb.t, so it can run any number of times.
+        /// Reassigns the title, consent and button text through fb.t, so it can run any number of
+        /// times.
         /// </summary>
         void UpdateStrings()
         {
             _titleBlock.Text = fb.t("Welcome to Northwind Horizon Link", "Title text on the first screen displayed when starting the installer.");
             _continueButton.Text = fb.t("Continue", "Button label to advance to the next screen, on the first screen displayed when starting the installer.");
+            // Each [text](n) token links to the Uri at index n, so (0) opens the first address and
+            // (1) the second; the array order must match the tokens.
+            _bodyBlock.SetLinkedText(fb.t_legal("I’ve read and agree to the Supplemental Northwind [Privacy Policy](0) and [Terms of Service](1).", "Body text on the Privacy Policy & Terms of Service screen. Text between brackets will be linkified; the (0) denotes the Privacy Policy link, (1) the ToS link. (Tokens of the form [text](number) need to be translated, where 'text' can be replaced by localised text, and the brackets and parenthesised number must remain adjacent and unchanged.)"), new[]
+            {
+                new Uri("https://www.northwind.example/legal/privacy-policy/"),
+                new Uri("https://www.northwind.example/legal/supplemental-terms-of-service/"),
+            });
         }
     }
 }

@@ -212,10 +212,13 @@ namespace Dawn.Preflight
             // hotfix check only applies to Windows 7
             if (osVersion.Major == 6 && osVersion.Minor == 1)
             {
-                var query = new ManagementObjectSearcher(new ObjectQuery($@"SELECT * FROM Win32_QuickFixEngineering WHERE HotFixID = ""{DirectXHotfixId}"" OR HotFixID = ""{Sha2HotfixId}"""));
-                // The query matches either hotfix ID, so a count of exactly two means both are
-                // installed; one or zero fails.
-                return query.Get().Count == 2;
+                using (var query = new ManagementObjectSearcher(new ObjectQuery($@"SELECT * FROM Win32_QuickFixEngineering WHERE HotFixID = ""{DirectXHotfixId}"" OR HotFixID = ""{Sha2HotfixId}""")))
+                using (var hotfixes = query.Get())
+                {
+                    // The query matches either hotfix ID, so a count of exactly two means both are
+                    // installed; one or zero fails.
+                    return hotfixes.Count == 2;
+                }
             }
             return true;
         }

@@ -50,8 +50,9 @@ namespace Dawn.Setup
 
             Assets.ExtractAsset(destinationDir, directshowDllName);
             var filePath = Path.Combine(destinationDir, directshowDllName);
-            // cmd /c runs regsvr32 and then exits; /s suppresses regsvr32's message boxes, and the
-            // path is quoted so directories containing spaces stay one argument.
+            // cmd /c runs regsvr32 and then exits with its exit code; /s suppresses regsvr32's
+            // message boxes, and the path is quoted so directories containing spaces stay one
+            // argument.
             var args = $@"/c regsvr32 /s ""{filePath}""";
             // The "runas" verb with UseShellExecute asks Windows for elevation, since registering
             // COM servers writes machine-wide registry keys; a declined prompt makes Process.Start
@@ -69,6 +70,11 @@ namespace Dawn.Setup
                     // Blocks until regsvr32 finishes, so the next DLL is handled only after this
                     // one.
                     process.WaitForExit();
+                    if (process.ExitCode != 0)
+                    {
+                        Lumberjack.Log(Lumberjack.Severity.Error, $@"regsvr32 failed to register magic directshow filter, exit code {process.ExitCode}.");
+                        return false;
+                    }
                     Lumberjack.Log(Lumberjack.Severity.Info, "Successfully register magic directshow filter.");
                 }
             }
@@ -101,6 +107,11 @@ namespace Dawn.Setup
                 using (var process = Process.Start(startInfo))
                 {
                     process.WaitForExit();
+                    if (process.ExitCode != 0)
+                    {
+                        Lumberjack.Log(Lumberjack.Severity.Error, $@"regsvr32 failed to unregister magic directshow filter, exit code {process.ExitCode}.");
+                        return false;
+                    }
                     Lumberjack.Log(Lumberjack.Severity.Info, "Successfully unregister magic directshow filter.");
                 }
             }
