@@ -74,11 +74,7 @@ namespace Dawn.Gooey
         /// Wraps the picked index in PanelChoiceArgs and raises Choice; with no subscribers nothing
         /// happens.
         /// </summary>
-        protected virtual void OnChoice(int choice)
-        {
-            var args = new PanelChoiceArgs(choice);
-            Choice?.Invoke(this, args);
-        }
+        protected virtual void OnChoice(int choice) => Choice?.Invoke(this, new PanelChoiceArgs(choice));
     }
 
     public class UninstallConfirmContentPanel : ContentPanel
@@ -169,10 +165,9 @@ namespace Dawn.Gooey
 
                 LocalePicker.SelectionChanged += (s, a) =>
                 {
-                    var newLocaleIndex = LocalePicker.SelectedIndex;
                     // Picking the third label, for example, sets the locale to the third supported
                     // tag.
-                    Daybreak.i18n.Localisation.SetLocale(localeBCP47[newLocaleIndex]);
+                    Daybreak.i18n.Localisation.SetLocale(localeBCP47[LocalePicker.SelectedIndex]);
                 };
             }
         }
@@ -195,10 +190,10 @@ namespace Dawn.Gooey
             // Subscribed after the controller's own handler, so with ordinary event ordering the
             // locale has already switched when UpdateStrings re-reads the strings; LanguageChanged
             // then tells subscribers the page was refreshed.
-            languageController.LocalePicker.SelectionChanged += (object s, System.EventArgs a) =>
+            languageController.LocalePicker.SelectionChanged += (s, a) =>
             {
                 UpdateStrings();
-                LanguageChanged?.Invoke(this, System.EventArgs.Empty);
+                LanguageChanged?.Invoke(this, EventArgs.Empty);
             };
             languageController.LocalePicker.Margin = new Thickness(0, 24, 0, 42);
             Children.Add(languageController.LocalePicker);

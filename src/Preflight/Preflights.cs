@@ -148,8 +148,7 @@ namespace Dawn.Preflight
                 return false;
             }
 
-            var x64 = WindowsEnvironment.Is64Bit;
-            if (!x64)
+            if (!WindowsEnvironment.Is64Bit)
             {
                 return false;
             }
@@ -250,7 +249,7 @@ namespace Dawn.Preflight
                 // Cancellation is tested before each check, so a cancel throws
                 // OperationCanceledException instead of returning a check.
                 token.ThrowIfCancellationRequested();
-                if (check.RunCheck() == false)
+                if (!check.RunCheck())
                 {
                     Lumberjack.Log(Lumberjack.Severity.Error, "Aborting installation due to failed preflight check.");
                     return check;

@@ -30,18 +30,18 @@ namespace Dawn.Setup
         {
             // Because && short-circuits, a failure on the second DLL leaves the third and fourth
             // unregistered and returns false at once.
-            return (InstallDLL("magicdsfilterQuest2.dll")) &&
-                   (InstallDLL("magicdsfilterQuest3.dll")) &&
-                   (InstallDLL("magicdsfilterQuest3s.dll")) &&
-                   (InstallDLL("magicdsfilterQuestPro.dll"));
+            return InstallDLL("magicdsfilterQuest2.dll") &&
+                   InstallDLL("magicdsfilterQuest3.dll") &&
+                   InstallDLL("magicdsfilterQuest3s.dll") &&
+                   InstallDLL("magicdsfilterQuestPro.dll");
         }
 
         protected override bool UninstallImpl()
         {           
-            return (UninstallDLL("magicdsfilterQuest2.dll")) &&
-                   (UninstallDLL("magicdsfilterQuest3.dll")) &&
-                   (UninstallDLL("magicdsfilterQuest3s.dll")) &&
-                   (UninstallDLL("magicdsfilterQuestPro.dll"));
+            return UninstallDLL("magicdsfilterQuest2.dll") &&
+                   UninstallDLL("magicdsfilterQuest3.dll") &&
+                   UninstallDLL("magicdsfilterQuest3s.dll") &&
+                   UninstallDLL("magicdsfilterQuestPro.dll");
         }
 
         private bool InstallDLL(string directshowDllName)
