@@ -270,8 +270,8 @@ namespace Dawn.Gooey
             // the unchecked look.
             checkedTrigger.Property = ToggleButton.IsCheckedProperty;
             checkedTrigger.Value = true;
-            checkedTrigger.Setters.Add(new Setter(Border.BackgroundProperty, new SolidColorBrush(Color.FromRgb(0x00, 0x64, 0xE0)), "checkBoxBorder"));
-            checkedTrigger.Setters.Add(new Setter(Border.BorderBrushProperty, new SolidColorBrush(Color.FromRgb(0x00, 0x64, 0xE0)), "checkBoxBorder"));
+            checkedTrigger.Setters.Add(new Setter(Border.BackgroundProperty, new SolidColorBrush(Colours.Blue), "checkBoxBorder"));
+            checkedTrigger.Setters.Add(new Setter(Border.BorderBrushProperty, new SolidColorBrush(Colours.Blue), "checkBoxBorder"));
             checkedTrigger.Setters.Add(new Setter(Shape.StrokeProperty, new SolidColorBrush(Colors.White), "checkMark"));
             checkedTrigger.Setters.Add(new Setter(UIElement.VisibilityProperty, Visibility.Visible, "checkMark"));
             template.Triggers.Add(checkedTrigger);
