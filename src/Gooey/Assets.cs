@@ -46,9 +46,9 @@ namespace Dawn.Gooey
                 }
                 // Copies the whole resource stream; both streams are closed by the using blocks on
                 // return.
-                using (var installerExe = new FileStream(Path.Combine(destinationDir, assetName), FileMode.Create))
+                using (var assetFile = new FileStream(Path.Combine(destinationDir, assetName), FileMode.Create))
                 {
-                    asset.CopyTo(installerExe);
+                    asset.CopyTo(assetFile);
                 }
             }
         }
