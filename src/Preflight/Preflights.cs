@@ -266,7 +266,7 @@ namespace Dawn.Preflight
         {
             // Opens the 64-bit view of HKLM so a 32-bit process still sees the native RunOnce key.
             using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
-            using (var key = baseKey.OpenSubKey(@"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\RunOnce"))
+            using (var key = baseKey.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce"))
             {
                 var isRebootScheduled = false;
 
@@ -291,7 +291,7 @@ namespace Dawn.Preflight
         {
             // Looks in the 32-bit registry view; the check passes only when this key is absent.
             using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-            using (var key = baseKey.OpenSubKey(@"SOFTWARE\\Oculus VR, LLC\\Oculus Runtime"))
+            using (var key = baseKey.OpenSubKey(@"SOFTWARE\Oculus VR, LLC\Oculus Runtime"))
             {
                 return key == null;
             }
