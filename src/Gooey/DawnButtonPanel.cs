@@ -4,8 +4,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using Daybreak.Core;
 using Daybreak.Gooey;
 
 namespace Dawn.Gooey

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Management;
 using System.Threading;
 using Microsoft.Win32;
-using Daybreak.Bootstrap.Models;
 using Daybreak.Core;
 using Daybreak.Win32;
 using Dawn.Gooey;
